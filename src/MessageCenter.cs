@@ -98,8 +98,7 @@ namespace MessageManager
                 { }
                 // Seconds to milliseconds, for example 20 * 1000 = 20000; cancellation is only
                 // checked after this sleep.
-                int interval = _Interval * 1000;
-                Thread.Sleep(interval);
+                Thread.Sleep(_Interval * 1000);
             }
         }
 

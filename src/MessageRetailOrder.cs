@@ -93,8 +93,7 @@ namespace MessageManager
         private void bw_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
             // The count is passed as UserState; the percentage argument is always 1.
-            int count = (int)e.UserState;
-            ShwoMessageCount(count);
+            ShwoMessageCount((int)e.UserState);
         }
 
         /// <summary>

@@ -106,7 +106,7 @@ namespace MessageManager
 
             // Opens the delivery screen with the argument true, owned by the main form found by
             // the name SposMainForm.
-            Form frmToolForm = BusinessCommon.OpenFormByCheckPlugin(typeof(Torvoza.Eip.DeliveryForRetailOrderForm), new Type[] { typeof(bool) },
+            BusinessCommon.OpenFormByCheckPlugin(typeof(Torvoza.Eip.DeliveryForRetailOrderForm), new Type[] { typeof(bool) },
                new object[] { true }, Application.OpenForms["SposMainForm"], false);
 
             this.Close();

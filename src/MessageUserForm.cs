@@ -87,16 +87,15 @@ namespace MessageManager
             dt.Columns.Add("Select", typeof(bool));
             dt.Columns["Select"].SetOrdinal(0);
 
-            DataRow dr, drSelect;
-            foreach (DataRow item in dt.Rows)
+            DataRow drSelect;
+            foreach (DataRow dr in dt.Rows)
             {
-                dr = item;
                 if (!string.IsNullOrEmpty(_Key) && _SelectedRecord != null)
                 {
                     // Single quotes are doubled so a key value containing an apostrophe does not
                     // break the filter expression.
                     drSelect = Utility.GetDataRowByDataTableSelect(_SelectedRecord, string.Format("{0} = '{1}'", _Key, dr[_Key].ToString().Replace("'", "''")));
-                    dr["Select"] = drSelect == null ? false : true;
+                    dr["Select"] = drSelect != null;
                 }
                 else
                 {

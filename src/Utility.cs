@@ -14,7 +14,7 @@ namespace MessageManager
             DataRow[] drs = dt.Select(selectString);
             if (drs.Length > 0)
             {
-                return (DataRow)drs[0];
+                return drs[0];
             }
             else
             {
@@ -104,12 +104,10 @@ namespace MessageManager
             }
             else
             {
-                DataRow dr;
                 string value;
                 foreach (DataRow item in dt.Rows)
                 {
-                    dr = item;
-                    value = ToString(dr[fieldName]);
+                    value = ToString(item[fieldName]);
                     returnValue += returnValue == "" ? value : separator + value;
                 }
             }
