@@ -109,13 +109,13 @@ namespace MessageManager
             DataTable dtData = null;
             // Each source renames its columns to No and Name, so the captions and _Key lookups
             // work the same for all three types.
-            if (rdgType.SelectedIndex == 0)//按用户
+            if (rdgType.SelectedIndex == (int)SendListType.User)//按用户
             {
                 dtData = Torvoza.Message.Agent.Right.Find(null);
                 dtData.Columns["UserNo"].ColumnName = "No";
                 dtData.Columns["UserName"].ColumnName = "Name";
             }
-            else if (rdgType.SelectedIndex == 1)//按用户组
+            else if (rdgType.SelectedIndex == (int)SendListType.UserGroup)//按用户组
             {
                 DataSet ds = Utility.GetFilterDataSet();
                 Utility.AddFilter("Readed", 0, ds.Tables[0]);
@@ -123,7 +123,7 @@ namespace MessageManager
                 dtData.Columns["GroupID"].ColumnName = "No";
                 dtData.Columns["GroupName"].ColumnName = "Name";
             }
-            else if (rdgType.SelectedIndex == 2)//按渠道
+            else if (rdgType.SelectedIndex == (int)SendListType.Customer)//按渠道
             {
                 DataSet ds = Utility.GetFilterDataSet();
                 Utility.AddFilter("__UserNo", _user, ds.Tables[0]);
