@@ -14,7 +14,7 @@ namespace MessageManager
     /// </summary>
     public class MessageCenter
     {
-        private BackgroundWorker _BackWorderReceive = new BackgroundWorker();
+        private BackgroundWorker _BackWorkerReceive = new BackgroundWorker();
         private string _User = "";
         private string _UserName = "";
         /// <summary>
@@ -41,9 +41,9 @@ namespace MessageManager
 
         public MessageCenter(string user,int interval,string userName)
         {
-            _BackWorderReceive.WorkerReportsProgress = true;
-            _BackWorderReceive.DoWork += new DoWorkEventHandler(_BackWorderReceive_DoWork);
-            _BackWorderReceive.ProgressChanged += new ProgressChangedEventHandler(_BackWorderReceive_ProgressChanged);
+            _BackWorkerReceive.WorkerReportsProgress = true;
+            _BackWorkerReceive.DoWork += new DoWorkEventHandler(_BackWorkerReceive_DoWork);
+            _BackWorkerReceive.ProgressChanged += new ProgressChangedEventHandler(_BackWorkerReceive_ProgressChanged);
             _User=user;
             _UserName = userName;
             if(interval>0)
@@ -56,7 +56,7 @@ namespace MessageManager
         /// Runs on the thread that started the worker, so the reminder form is created on that
         /// thread rather than the polling thread.
         /// </summary>
-        void _BackWorderReceive_ProgressChanged(object sender, ProgressChangedEventArgs e)
+        void _BackWorkerReceive_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
             if (_ShopReminderForm)
                 OpenReminderForm(e.ProgressPercentage);
@@ -67,9 +67,9 @@ namespace MessageManager
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void _BackWorderReceive_DoWork(object sender, DoWorkEventArgs e)
+        private void _BackWorkerReceive_DoWork(object sender, DoWorkEventArgs e)
         {
-            while (!_BackWorderReceive.CancellationPending)
+            while (!_BackWorkerReceive.CancellationPending)
             {
                 try
                 {
@@ -85,7 +85,7 @@ namespace MessageManager
                         OnNewMessageComming(count);
                         // The count travels as the progress percentage, which here is just a
                         // carrier for the number and is not limited to 0..100.
-                        _BackWorderReceive.ReportProgress(count);
+                        _BackWorkerReceive.ReportProgress(count);
                     }
                     if(frm!=null)
                     {
@@ -105,9 +105,9 @@ namespace MessageManager
         public void StarReceive()
         {
             // Calling this again while polling is running does nothing.
-            if(!_BackWorderReceive.IsBusy)
+            if(!_BackWorkerReceive.IsBusy)
             {
-                _BackWorderReceive.RunWorkerAsync();
+                _BackWorkerReceive.RunWorkerAsync();
             }
         }
 

@@ -16,7 +16,7 @@ namespace MessageManager
     /// </summary>
     public class MessageRetailOrder
     {
-        private bool inializeFlag = false;
+        private bool initializeFlag = false;
 
         private bool right_KS2_RetailOrderSend = false;                                 //如果无此权限，不提示线上未处理
 
@@ -41,7 +41,7 @@ namespace MessageManager
             {
                 // Options and rights load only when online in GradeOnline mode; otherwise the
                 // worker loads them later, once that state holds.
-                if (!inializeFlag) Initialize();
+                if (!initializeFlag) Initialize();
             }
             
             //启动BackgroundWorker线程提醒
@@ -71,7 +71,7 @@ namespace MessageManager
             channelOption_Cust_AutoMessageAllChannelRetailOrder = Torvoza.Fgs.Agent.ChannelOptionsSet.GetCustomerOptionData(Torvoza.Common.GlobalObject.ShopID, "Cust_AutoMessageAllChannelRetailOrder") == "1";
 
             // Set last, so a failure part way through makes the next poll retry the whole load.
-            inializeFlag = true;
+            initializeFlag = true;
         }
 
         /// <summary>
@@ -93,7 +93,7 @@ namespace MessageManager
         private void bw_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
             // The count is passed as UserState; the percentage argument is always 1.
-            ShwoMessageCount((int)e.UserState);
+            ShowMessageCount((int)e.UserState);
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace MessageManager
                     try
                     {
                         //初始化
-                       if (!inializeFlag) Initialize();
+                       if (!initializeFlag) Initialize();
 
                        if (channelOption_Cust_AutoMessageAllChannelRetailOrder)
                        {
@@ -167,7 +167,7 @@ namespace MessageManager
         /// 2.发送状态改变，特别是其它门店发送，该门店会继续有未处理数据，该情况下消失重新出现Winform
         /// </summary>
         /// <param name="count"></param>
-        private void ShwoMessageCount(int count)
+        private void ShowMessageCount(int count)
         {
             //得到form
             MessageRetailOrderForm frmMessageRetailOrderForm = GetCurrentMessageRetailOrderForm();
