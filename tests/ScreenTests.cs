@@ -11,11 +11,11 @@ using Store = Torvoza.Message.Agent.Message;
 
 namespace MessageManager.Tests
 {
-    /// <summary>One test for each job of shared/JOBS.md, then the branches that the jobs rest on.</summary>
-    public class JobTests : Ui
+    /// <summary>The screens and polls, driven as a user drives them, then the branches that they rest on.</summary>
+    public class ScreenTests : Ui
     {
         [Fact]
-        public void Job1_StartShowsForm2ThatPollsAndShowsUiErrorsInABox()
+        public void StartShowsForm2ThatPollsAndShowsUiErrorsInABox()
         {
             Start();
             Func<string> errorBox = null;
@@ -37,7 +37,7 @@ namespace MessageManager.Tests
         }
 
         [Fact]
-        public void Job2_PollRaisesTheCountAndReusesTheReminder()
+        public void PollRaisesTheCountAndReusesTheReminder()
         {
             Start(Deal("A1", "P2"), Deal("A2", "P2"), Deal("A3", "P2", true));
             int raised = 0;
@@ -55,7 +55,7 @@ namespace MessageManager.Tests
         }
 
         [Fact]
-        public void Job3_ReminderTextOpensTheMessageScreenAndTheCloseLabelCloses()
+        public void ReminderTextOpensTheMessageScreenAndTheCloseLabelCloses()
         {
             Start(Deal("A1", "P3"));
             MessageCenter center = new MessageCenter("P3", 1, "");
@@ -73,7 +73,7 @@ namespace MessageManager.Tests
         }
 
         [Fact]
-        public void Job4_MessageScreenListsAndMarksTheMessagesAndRefreshesOnEachPoll()
+        public void MessageScreenListsAndMarksTheMessagesAndRefreshesOnEachPoll()
         {
             Start(Deal("A1", "P4"), Deal("A2", "P4"), Deal("B1", "Q4"));
             MessageCenter center = new MessageCenter("P4", 1, "");
@@ -92,7 +92,7 @@ namespace MessageManager.Tests
         }
 
         [Fact]
-        public void Job5_BillMessageToAGroupReachesEachMemberOnThatBill()
+        public void BillMessageToAGroupReachesEachMemberOnThatBill()
         {
             Start(User("P5"), User("Q5", "G5"), User("R5", "G5"), User("S5", "G6"),
                 "<Group><GroupID>G5</GroupID><GroupName>A</GroupName></Group><Group><GroupID>G6</GroupID><GroupName>B</GroupName></Group>");
@@ -132,7 +132,7 @@ namespace MessageManager.Tests
         }
 
         [Fact]
-        public void Job6_UnreadTextIsReturnedOnceAndMarkedReadAndTipped()
+        public void UnreadTextIsReturnedOnceAndMarkedReadAndTipped()
         {
             Start(Deal("A1", "P6"), Deal("A2", "P6"), Deal("A3", "P6", true), Deal("B1", "Q6"));
             MessageCenter center = new MessageCenter("P6", 1, "");
@@ -143,7 +143,7 @@ namespace MessageManager.Tests
         }
 
         [Fact]
-        public void Job7_PickerPrechecksSelectsAllAndKeepsTheCheckedRowsOnOk()
+        public void PickerPrechecksSelectsAllAndKeepsTheCheckedRowsOnOk()
         {
             Start(User("P7"), User("Q7"), User("R7"));
             DataTable chosen = new DataTable();
@@ -167,7 +167,7 @@ namespace MessageManager.Tests
         }
 
         [Fact]
-        public void Job7_PickerRefusesAnEmptyOrUncheckedListAndCancelKeepsEveryRow()
+        public void PickerRefusesAnEmptyOrUncheckedListAndCancelKeepsEveryRow()
         {
             Start(User("P7"), User("Q7"));
             MessageUserForm picker = new MessageUserForm(null, "P7");
@@ -187,7 +187,7 @@ namespace MessageManager.Tests
         }
 
         [Fact]
-        public void Job8_RetailPollShowsTheNoticeAndReplacesItOnlyForANewCount()
+        public void RetailPollShowsTheNoticeAndReplacesItOnlyForANewCount()
         {
             Start(RetailReminder("1"), Order("R1"), Order("R2"));
             new MessageRetailOrder().StartRemind();
@@ -206,7 +206,7 @@ namespace MessageManager.Tests
         }
 
         [Fact]
-        public void Job8_RetailPollIsQuietWithoutTheOptionAndLogsErrors()
+        public void RetailPollIsQuietWithoutTheOptionAndLogsErrors()
         {
             Start(RetailReminder("0"), Order("R1"));
             new MessageRetailOrder().StartRemind();
@@ -225,7 +225,7 @@ namespace MessageManager.Tests
         }
 
         [Fact]
-        public void Job9_NoticeShowsTheCountAndOpensTheDeliveryScreenOnlyOnce()
+        public void NoticeShowsTheCountAndOpensTheDeliveryScreenOnlyOnce()
         {
             MessageRetailOrderForm notice = new MessageRetailOrderForm(3);
             notice.Show();
