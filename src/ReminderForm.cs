@@ -49,10 +49,11 @@ namespace MessageManager
             try
             {
                 this.Opacity = 0.7;
-                // The popup sits flush with the bottom-right of the primary screen's working area.
-                // For example, a 1920x1040 area gives (1665, 879).
-                int x = Screen.PrimaryScreen.WorkingArea.Size.Width-this.Width;
-                int y = Screen.PrimaryScreen.WorkingArea.Size.Height-this.Height;
+                // 255 and 161 equal the ClientSize, so the popup sits flush with the bottom-right
+                // of the primary screen's working area. For example, a 1920x1040 area gives (1665,
+                // 879).
+                int x = Screen.PrimaryScreen.WorkingArea.Size.Width-255;
+                int y = Screen.PrimaryScreen.WorkingArea.Size.Height-161;
                 this.SetDesktopLocation(x, y);
             }
             catch (Exception)
